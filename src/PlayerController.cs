@@ -107,12 +107,12 @@ public class PlayerController : BaseUnitController {
 		bool isRunning = currentSpeed > walkSpeed;
 
 		// A stop animation plays only on the frame speed drops to exactly zero. By then
-		// currentSpeed is 0, so isRunning is false and only the walk stop clip is reached.
+		// currentSpeed is 0, so the speed before the stop picks the run or the walk stop clip.
 		if(prevSpeed > 0 && currentSpeed == 0) {
 			// The foot higher off the ground picks the left or right stop clip, so the stop blends
 			// from the current stride.
 			bool isLeftFootUp = CurrentAppearance.rightFoot.position.y < CurrentAppearance.leftFoot.position.y;
-            if (isRunning) {
+            if (prevSpeed > walkSpeed) {
 				StartCoroutine(Actions.AnimateOnce(anim, isLeftFootUp ? hash.StopLeftRun : hash.StopRightRun));
 			}
 			else {
@@ -568,8 +568,10 @@ public class PlayerController : BaseUnitController {
 
 	private void PlayerController_OnNpcDied (NpcController obj)
 	{
+		// The decay starts with the first death while sane; later deaths only add to the weight.
+		bool wasSane = !IsInsane();
 		insanityLayerWeight += ROTATION_DAMP;
-		if(insanityLayerWeight <= 0)
+		if(wasSane)
 			StartCoroutine(UpdateInsanity());
 	}
 
