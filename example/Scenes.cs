@@ -126,7 +126,14 @@ namespace Example
             UsableTalkBench bench = go.AddComponent<UsableTalkBench>();
             bench.sitAnimationType = type;
             bench.patrolWayPoints = new GameObject[count];
-            for (int i = 0; i < count; i++) bench.patrolWayPoints[i] = Make.Obj("Seat" + (i + 1), go, i - (count - 1) * 0.5f, 0, 0);
+            // The seats stand round the middle, each facing it.
+            for (int i = 0; i < count; i++) {
+                Quaternion turn = Quaternion.Euler(0, 360f * i / count, 0);
+                GameObject seat = Make.Obj("Seat" + (i + 1), go);
+                seat.transform.localPosition = turn * Vector3.forward * (count > 1 ? 1 : 0);
+                seat.transform.localRotation = turn * Quaternion.Euler(0, 180, 0);
+                bench.patrolWayPoints[i] = seat;
+            }
         }
 
         static GameObject Player()

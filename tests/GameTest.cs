@@ -33,7 +33,7 @@ namespace Tests
         /// <summary>From the main menu into chapter 1, its cutscene skipped and gone.</summary>
         protected static void StartChapter()
         {
-            Do("tap NewGame", "tap 1", "tap Skip", "wait 1.1");
+            Do("tap NewGame", "tap 1", "wait 0.1", "tap Skip", "wait 1.1");
         }
 
         /// <summary>What the lines print while they run.</summary>
