@@ -10,25 +10,22 @@ namespace Example
         public static readonly RuntimeAnimatorController BodyStates = new RuntimeAnimatorController()
             .AddState("Idle", typeof(IdleIndex));
 
-        public static readonly RuntimeAnimatorController StudentStates = new RuntimeAnimatorController()
-            .AddState("NormalState", typeof(NormalState))
-            .AddState("CorpseState", typeof(CorpseState))
-            .AddState("MurderState", typeof(MurderState))
-            .AddState("Dead")
-            .AddTransition(null, "Dead", "OnDied")
-            .AddTransition("NormalState", "CorpseState", "OnCorpse")
-            .AddTransition("NormalState", "MurderState", "OnMurder")
-            .AddTransition("CorpseState", "MurderState", "OnMurder");
+        public static readonly RuntimeAnimatorController StudentStates = AiStates(typeof(CorpseState), typeof(MurderState));
+        public static readonly RuntimeAnimatorController TeacherStates = AiStates(typeof(CorpseTeacherState), typeof(MurderTeacherState));
 
-        public static readonly RuntimeAnimatorController TeacherStates = new RuntimeAnimatorController()
-            .AddState("NormalState", typeof(NormalState))
-            .AddState("CorpseTeacherState", typeof(CorpseTeacherState))
-            .AddState("MurderTeacherState", typeof(MurderTeacherState))
-            .AddState("Dead")
-            .AddTransition(null, "Dead", "OnDied")
-            .AddTransition("NormalState", "CorpseTeacherState", "OnCorpse")
-            .AddTransition("NormalState", "MurderTeacherState", "OnMurder")
-            .AddTransition("CorpseTeacherState", "MurderTeacherState", "OnMurder");
+        /// <summary>An NPC's AI: normal, then the corpse or the murder reaction, each state named by its behaviour.</summary>
+        static RuntimeAnimatorController AiStates(Type corpse, Type murder)
+        {
+            return new RuntimeAnimatorController()
+                .AddState("NormalState", typeof(NormalState))
+                .AddState(corpse.Name, corpse)
+                .AddState(murder.Name, murder)
+                .AddState("Dead")
+                .AddTransition(null, "Dead", "OnDied")
+                .AddTransition("NormalState", corpse.Name, "OnCorpse")
+                .AddTransition("NormalState", murder.Name, "OnMurder")
+                .AddTransition(corpse.Name, murder.Name, "OnMurder");
+        }
 
         public static void Register()
         {
