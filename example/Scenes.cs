@@ -56,6 +56,8 @@ namespace Example
             Hud(root);
             screens.pauseScreen = PauseScreen(root);
 
+            // The player starts before the GameController, which then gives the HUD the target.
+            GameObject player = Player();
             GameObject controllerObject = Services();
             GameController controller = controllerObject.AddComponent<GameController>();
             controller.dayScheduleDurations = new float[] { 30, 60, 30, 60 };
@@ -66,7 +68,6 @@ namespace Example
                 Make.Obj("FleePoint3", null, 25, 0, -25).transform
             };
 
-            GameObject player = Player();
             GameObject camera = Make.Obj("FancyCamera", null, 0, 2.5f, -5, "MainCamera");
             camera.AddComponent<Camera>();
             camera.AddComponent<FancyCamera>();

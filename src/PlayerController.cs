@@ -612,7 +612,9 @@ public class PlayerController : BaseUnitController {
 
 	private void Confess() {
 		cachedTransform.LookAt(new Vector3(target.position.x, cachedTransform.position.y, target.position.z));
-		GameObject[] NPCGOs = GameObject.FindGameObjectsWithTag("NPC");
+		List<GameObject> NPCGOs = new List<GameObject>(GameObject.FindGameObjectsWithTag("NPC"));
+		// The target's body counts among the dead too.
+		NPCGOs.AddRange(GameObject.FindGameObjectsWithTag("Target"));
 		int deadCount = 0;
         bool isMale = false;
 		bool isFemale = false;

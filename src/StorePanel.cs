@@ -160,11 +160,12 @@ public static class Account {
     private static void Load(){
         // IsNewGame stays true unless a file was actually read.
         IsNewGame = true;
+        System.IO.FileStream file = null;
         try{
             if(System.IO.File.Exists(Application.persistentDataPath + "/savegoat.ass"))
             {
                 var serializer = new System.Xml.Serialization.XmlSerializer(typeof(AccountStorableData));
-                var file = System.IO.File.Open(Application.persistentDataPath + "/savegoat.ass", System.IO.FileMode.Open);
+                file = System.IO.File.Open(Application.persistentDataPath + "/savegoat.ass", System.IO.FileMode.Open);
 
                 var settings = new System.Xml.XmlReaderSettings();
                 // A null XmlResolver stops the reader fetching external entities or DTDs.
@@ -181,7 +182,10 @@ public static class Account {
                 CreateNew();
             }
         }catch(Exception){
-            // An unreadable or corrupt file is replaced by a fresh record, which is saved over it.
+            // An unreadable or corrupt file is closed, then replaced by a fresh record, which is
+            // saved over it.
+            if(file != null)
+                file.Close();
             CreateNew();
         }
     }

@@ -1,6 +1,6 @@
 // Stand-ins for the outside services the game calls: Everyplay (video recording), Flurry through
 // NerdFlurry (analytics), Unity Ads. None can be had here: each prints what it is asked and sends
-// nothing.
+// nothing. The recording service calls back on a later frame, as the real one does.
 using System;
 using UnityEngine;
 
@@ -20,14 +20,14 @@ public static class Everyplay
     {
         recording = true;
         Debug.Log("Everyplay: start recording");
-        if (RecordingStarted != null) RecordingStarted();
+        Engine.Deliver(() => { if (RecordingStarted != null) RecordingStarted(); });
     }
 
     public static void StopRecording()
     {
         recording = false;
         Debug.Log("Everyplay: stop recording");
-        if (RecordingStopped != null) RecordingStopped();
+        Engine.Deliver(() => { if (RecordingStopped != null) RecordingStopped(); });
     }
 
     public static void SetMetadata(string key, object value) { Debug.Log("Everyplay: metadata " + key + " = " + value); }

@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly List<Action> deliveries = new List<Action>();
         static int building;
         static bool appStarted;
         internal static string pendingScene;
@@ -55,6 +56,12 @@ namespace UnityEngine
             Time.deltaTime = frameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.NextFrame();
+            Action[] calls = deliveries.ToArray();
+            deliveries.Clear();
+            foreach (Action call in calls) {
+                try { call(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
             Awaken();
             if (!appStarted) {
                 appStarted = true;
@@ -88,6 +95,9 @@ namespace UnityEngine
                 }
             if (pendingScene != null) LoadScene(pendingScene);
         }
+
+        /// <summary>A call from outside the game, such as a service's callback, made at the next frame.</summary>
+        internal static void Deliver(Action call) { deliveries.Add(call); }
 
         internal static GameObject Build(Func<GameObject> builder)
         {
