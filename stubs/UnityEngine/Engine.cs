@@ -216,7 +216,7 @@ namespace UnityEngine
         static void Broadcast(string message, bool startedOnly, params object[] args)
         {
             foreach (MonoBehaviour b in Live<MonoBehaviour>(startedOnly))
-                if (!b.destroyed && b.gameObject.activeInHierarchy && (startedOnly ? b.started : b.awoken))
+                if (!b.destroyed && b.gameObject.activeInHierarchy && (startedOnly ? b.started && b.enabled : b.awoken))
                     Send(b, message, args);
         }
 

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's NavMeshAgent: there is no baked mesh, so every path is straight
-// and the agent walks its object straight to the destination at its speed, facing the way it goes.
+// Stand-in for the Unity engine's NavMeshAgent: there is no baked mesh; the ground is one flat plane,
+// every path is straight, and the agent walks its object straight over the ground to the point
+// below the destination at its speed, facing the way it goes.
 namespace UnityEngine
 {
     public class NavMeshPath
@@ -24,7 +25,13 @@ namespace UnityEngine
             set { target = value; hasPath = true; }
         }
 
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, target) : 0; } }
+        public float remainingDistance { get { return hasPath ? Way().magnitude : 0; } }
+
+        Vector3 Way()
+        {
+            Vector3 way = target - transform.position;
+            return new Vector3(way.x, 0, way.z);
+        }
 
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
         {
@@ -38,13 +45,12 @@ namespace UnityEngine
         {
             velocity = Vector3.zero;
             if (!hasPath || stopped || Time.deltaTime <= 0) return;
-            Vector3 way = target - transform.position;
+            Vector3 way = Way();
             float step = speed * Time.deltaTime;
             Vector3 move = way.magnitude <= step ? way : way.normalized * step;
             transform.position += move;
             velocity = move / Time.deltaTime;
-            Vector3 flat = new Vector3(move.x, 0, move.z);
-            if (flat != Vector3.zero) transform.rotation = Quaternion.LookRotation(flat);
+            if (move != Vector3.zero) transform.rotation = Quaternion.LookRotation(move);
         }
     }
 }
