@@ -80,6 +80,12 @@ namespace Example
             collision.lookAtPoint = player.transform.Find("CameraAnchor").gameObject;
             collision.distance = 3;
             Make.Obj("PlayerSpawn", null, 0, 0, 0, "PlayerSpawnPosition");
+            // A wall, on the layer that blocks the NPCs' sight.
+            GameObject wall = Make.Obj("Wall", null, 0, 0, 12);
+            wall.layer = 8;
+            BoxCollider wallBox = wall.AddComponent<BoxCollider>();
+            wallBox.size = new Vector3(10, 2, 0.5f);
+            wallBox.center = Vector3.up;
 
             PlaceWeapon(Weapon.WeaponType.kitchenKnife, "Knife", -6, -4);
             PlaceWeapon(Weapon.WeaponType.screwdriver, "Screwdriver", 4, -4);

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     // Aiko reads alone at (-15, 0, -10) facing -z; a body at (-15, 0, -12) is in her view.
-    public class AiTests : JobTest
+    public class AiTests : GameTest
     {
         [Fact]
         public void Ai_NpcThatSeesABodyFetchesTheNearestTeacherWhoWalksThereNervous()

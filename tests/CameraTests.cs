@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class CameraTests : JobTest
+    public class CameraTests : GameTest
     {
         static Transform Cam => Camera.main.transform;
         static Transform Head => Player.transform.Find("CameraAnchor");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Example;
 using UnityEngine;
@@ -37,14 +38,19 @@ namespace Tests
         }
 
         /// <summary>What the lines print while they run.</summary>
-        protected static string Printed(params string[] lines)
+        protected static string Printed(params string[] lines) { return Captured(false, lines); }
+
+        /// <summary>What the lines log as errors: the engine logs a script's exception and goes on.</summary>
+        protected static string Errors(params string[] lines) { return Captured(true, lines); }
+
+        static string Captured(bool errors, string[] lines)
         {
-            TextWriter console = Console.Out;
-            StringWriter printed = new StringWriter();
-            Console.SetOut(printed);
+            TextWriter console = errors ? Console.Error : Console.Out;
+            StringWriter captured = new StringWriter();
+            if (errors) Console.SetError(captured); else Console.SetOut(captured);
             try { Do(lines); }
-            finally { Console.SetOut(console); }
-            return printed.ToString();
+            finally { if (errors) Console.SetError(console); else Console.SetOut(console); }
+            return captured.ToString();
         }
 
         protected static T Find<T>(string name) where T : Component
@@ -69,5 +75,35 @@ namespace Tests
         {
             return Array.Find(Object.FindObjectsOfType<NpcController>(), n => n.name.EndsWith(name));
         }
+
+        /// <summary>The action button's icon, or null while the button is hidden.</summary>
+        protected static string Icon()
+        {
+            UISprite icon = Find<UISprite>("ActionIcon");
+            return icon == null ? null : icon.spriteName;
+        }
+
+        protected static List<UILabel> Bubbles()
+        {
+            var lines = new List<UILabel>();
+            Transform hud = HUD.Instance().transform;
+            for (int i = 0; i < hud.childCount; i++)
+                if (hud.GetChild(i).name == "SpeechBubble(Clone)") lines.Add(hud.GetChild(i).Find("Line").GetComponent<UILabel>());
+            return lines;
+        }
+
+        protected static bool In(NpcController npc, string state) =>
+            npc.GetAiEventsDetector().GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash(state);
+
+        protected static NpcController Body(string name, float x, float z)
+        {
+            NpcController npc = Npc(name);
+            npc.Die(0);
+            npc.transform.position = new Vector3(x, 0, z);
+            return npc;
+        }
+
+        protected static string Lost => I18n.GetString("ui.dialog.level_lost");
+
     }
 }

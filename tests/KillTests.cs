@@ -6,7 +6,6 @@ namespace Tests
 {
     public class KillTests : GameTest
     {
-        static string Icon() { return Find<UISprite>("ActionIcon").spriteName; }
 
         /// <summary>Takes the knife and stabs Aiko alone in the library.</summary>
         static string KillAiko() { return Printed("goto Knife", "key E", "wait 1", "goto Aiko", "key E", "wait 3"); }
@@ -60,19 +59,25 @@ namespace Tests
         }
 
         [Fact]
-        public void Drag_BodyFollowsByItsNearestLimbUntilStopped()
+        public void Drag_BodyFollowsByItsNearestLimbUntilStoppedOrOver5Away()
         {
             StartChapter();
             KillAiko();
             NpcController aiko = Npc("Aiko");
             Transform[] limbs = aiko.npcPrefabReferences.draggableLimbs;
-            Transform nearest = limbs.OrderBy(l => Vector3.Distance(l.position, Player.transform.position)).First();
+            Rigidbody nearest = limbs.OrderBy(l => Vector3.Distance(l.position, Player.transform.position)).First().GetComponent<Rigidbody>();
             Do("key E", "wait 0.5");
             CharacterJoint joint = Player.GetComponentInChildren<CharacterJoint>();
             Assert.True(Player.anim.GetBool(Hash.Drag));
-            Assert.Same(nearest.GetComponent<Rigidbody>(), joint.connectedBody);
+            Assert.Same(nearest, joint.connectedBody);
             Assert.Equal("dontdrag", Icon());
-            Do("goto ChangingCloth");
+            // A body held fast is left behind once it is over 5 away.
+            nearest.isKinematic = true;
+            Do("goto Screwdriver", "wait 0.5");
+            Assert.False(Player.anim.GetBool(Hash.Drag));
+            Assert.Null(joint.connectedBody);
+            nearest.isKinematic = false;
+            Do("goto Aiko", "key E", "wait 0.5", "goto ChangingCloth");
             Assert.True(Vector3.Distance(aiko.transform.position, Player.transform.position) < 3);
             Do("key E", "goto PlayersDesk");
             Assert.False(Player.anim.GetBool(Hash.Drag));

@@ -1,48 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-    public abstract class JobTest : GameTest
-    {
-        protected static List<UILabel> Bubbles()
-        {
-            var lines = new List<UILabel>();
-            Transform hud = HUD.Instance().transform;
-            for (int i = 0; i < hud.childCount; i++)
-                if (hud.GetChild(i).name == "SpeechBubble(Clone)") lines.Add(hud.GetChild(i).Find("Line").GetComponent<UILabel>());
-            return lines;
-        }
-
-        protected static bool In(NpcController npc, string state) =>
-            npc.GetAiEventsDetector().GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash(state);
-
-        protected static NpcController Body(string name, float x, float z)
-        {
-            NpcController npc = Npc(name);
-            npc.Die(0);
-            npc.transform.position = new Vector3(x, 0, z);
-            return npc;
-        }
-
-        protected static string Lost => I18n.GetString("ui.dialog.level_lost");
-
-        // The engine logs exceptions and goes on.
-        protected static string Errors(params string[] lines)
-        {
-            TextWriter error = Console.Error;
-            var logged = new StringWriter();
-            Console.SetError(logged);
-            try { Do(lines); }
-            finally { Console.SetError(error); }
-            return logged.ToString();
-        }
-    }
-
-    public class NpcTests : JobTest
+    public class NpcTests : GameTest
     {
         [Fact]
         public void NpcRoutine_SitsWithItsItemTalksInTurnAndMovesOn()

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class PartsTests : JobTest
+    public class PartsTests : GameTest
     {
         [Fact]
         public void Sounds_FootstepsAtMostOneAQuarterSecond_DigAndHit()

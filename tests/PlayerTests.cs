@@ -5,7 +5,6 @@ namespace Tests
 {
     public class PlayerTests : GameTest
     {
-        static string Icon() { return GameObject.Find("ActionButton") == null ? null : Find<UISprite>("ActionIcon").spriteName; }
 
         [Fact]
         public void Walking_StickDrivesSpeedAndTurnAndSenpaiSlowsToAWalk()
@@ -18,6 +17,10 @@ namespace Tests
             Assert.Equal(90, Player.anim.GetFloat(Hash.rotateFloat), 0);
             Do("stick 0 -1");
             Assert.True(Player.anim.GetBool(Hash.Turn180R));
+            Player.transform.position = new Vector3(0, 0, 11);
+            Player.transform.rotation = Quaternion.identity;
+            Do("stick 0 0", "wait 0.5", "stick 0 1");
+            Assert.True(Player.anim.GetBool(Hash.HitWall));
             Do("stick 0 0", "goto Taro", "stick 0 1", "wait 1");
             Assert.True(Player.anim.GetBool(Hash.Embarrassed));
             Assert.Equal(0.5f, Player.anim.GetFloat(Hash.speedFloat), 2);

@@ -73,7 +73,10 @@ namespace UnityEngine
         public RigidbodyConstraints constraints;
     }
 
-    /// <summary>While it has a connected body, each physics step pulls that body's top object to the joint.</summary>
+    /// <summary>
+    /// While it has a connected body, each physics step pulls that body's top object to the joint; a
+    /// kinematic body is not moved.
+    /// </summary>
     public class CharacterJoint : Component
     {
         public Rigidbody connectedBody;
@@ -160,7 +163,7 @@ namespace UnityEngine
         {
             foreach (GameObject o in Engine.objects.ToArray()) {
                 CharacterJoint joint = o.GetComponent<CharacterJoint>();
-                if (joint != null && o.activeInHierarchy && joint.connectedBody != null) {
+                if (joint != null && o.activeInHierarchy && joint.connectedBody != null && !joint.connectedBody.isKinematic) {
                     Transform body = joint.connectedBody.transform;
                     body.root.position += joint.transform.position - (body.position + body.rotation * joint.connectedAnchor);
                 }
