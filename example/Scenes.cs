@@ -100,6 +100,11 @@ namespace Example
             grave.AddComponent<Grave>().hole = hole;
 
             Make.Trigger(Make.Obj("ChangingCloth", null, 8, 0, 8, "ChangingCloth"), 2, 2);
+            GameObject stairs = Make.Obj("Stairs", null, -20, 0, 0);
+            Make.Trigger(stairs, 4, 2);
+            StairsDirection slope = stairs.AddComponent<StairsDirection>();
+            slope.angle = 30;
+            slope.upDirection = Vector3.right;
             GameObject desk = Make.Obj("PlayersDesk", null, 8, 0, -8, "PlayersDesk");
             Make.Trigger(desk, 2, 2);
             Make.Obj("anchor", desk, 0, 0, -0.5f);

@@ -28,6 +28,24 @@ namespace Tests
         }
 
         [Fact]
+        public void Walking_OnStairsTheBodyClimbsAlongTheirUpDirectionAndDescendsAgainstIt()
+        {
+            StartChapter();
+            Rigidbody body = Player.cachedRigidbody;
+            Do("goto Stairs");
+            body.velocity = new Vector3(2, 0, 0);
+            Do("wait 0.02");
+            Assert.Equal(2 * Mathf.Tan(30 * Mathf.Deg2Rad), body.velocity.y, 3);
+            body.velocity = new Vector3(-2, 0, 0);
+            Do("wait 0.02");
+            Assert.Equal(-2 * Mathf.Tan(30 * Mathf.Deg2Rad), body.velocity.y, 3);
+            Do("goto PlayerSpawn");
+            body.velocity = new Vector3(2, 0, 0);
+            Do("wait 0.02");
+            Assert.Equal(0, body.velocity.y);
+        }
+
+        [Fact]
         public void Walking_StopClipFollowsTheSpeedBeforeTheStop()
         {
             StartChapter();
