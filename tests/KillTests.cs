@@ -20,7 +20,7 @@ namespace Tests
 
         static int Xp() { return Account.levelXpTable.Take(Account.Level - 1).Sum() + Account.Experience; }
 
-        static bool Said(string line) { return Object.FindObjectsOfType<SpeechBubble>().Any(b => b.label.text == line); }
+        static bool Said(string line) { return Bubbles().Exists(l => l.text == line); }
 
         [Fact]
         public void Kill_KnifeKillsTheTargetAndLocksInput()
