@@ -1,6 +1,7 @@
 // The host's part: starts the game on the main menu and plays the device, a line of standard input
 // each: tap NAME, key KEYCODE, stick DX DY, drag DX DY, goto NAME, wait SECONDS, pause, resume, show.
 using System;
+using System.Globalization;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -32,10 +33,10 @@ namespace Example
             switch (words[0]) {
                 case "tap": UICamera.Click(named); break;
                 case "key": Input.ReportKeyUp((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); break;
-                case "stick": Stick(new Vector2(float.Parse(words[1]), float.Parse(words[2]))); break;
-                case "drag": UICamera.Drag(Find("TouchCamera"), new Vector2(float.Parse(words[1]), float.Parse(words[2]))); break;
+                case "stick": Stick(new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture))); break;
+                case "drag": UICamera.Drag(Find("TouchCamera"), new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture))); break;
                 case "goto": Goto(named); break;
-                case "wait": Engine.Run(float.Parse(words[1]), FrameTime); return;
+                case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture), FrameTime); return;
                 case "pause": Engine.ApplicationPause(true); break;
                 case "resume": Engine.ApplicationPause(false); break;
                 case "show": Show(); return;

@@ -23,6 +23,7 @@ namespace Example
             main.background = Make.Tween<TweenPosition>(Make.Obj("Background", screen), 2);
             main.background.AddOnFinished(new EventDelegate(main, "OnBackgroundTweenFinished"));
             main.girl = Make.Tween<TweenPosition>(Make.Obj("Girl", screen, 200), 2);
+            main.girl.from = main.girl.to = main.girl.transform.localPosition;
             main.continueButton = Make.Button(screen, "Continue", main, null);
             main.newGameButton = Make.Button(screen, "NewGame", main, "OnNewGame");
             main.newGameButton.normalSprite = "button";
@@ -68,14 +69,14 @@ namespace Example
                 Make.Obj("FleePoint3", null, 25, 0, -25).transform
             };
 
-            GameObject camera = Make.Obj("FancyCamera", null, 0, 2.5f, -5, "MainCamera");
+            GameObject camera = Make.Obj("FancyCamera", tag: "MainCamera");
             camera.AddComponent<Camera>();
             camera.AddComponent<FancyCamera>();
             Make.Tween<TweenPosition>(camera, 0.2f);
             Make.Obj("TouchCamera").AddComponent<TouchCamera>();
-            Make.Obj("CameraPivot", null, 0, 1.7f, 0);
-            Make.Obj("CameraAnchorTalk", null, 0, 1.7f, -3);
-            Make.Add<PlayersCamera>(player, "PlayersCamera").gameObject.AddComponent<Camera>();
+            Make.Obj("CameraPivot", player, 0, 1.7f, 0);
+            Make.Obj("CameraAnchorTalk", player, 0, 1.7f, -3);
+            Make.Obj("PlayersCamera", player, 0, 1.7f, -1.48f).AddComponent<PlayersCamera>().gameObject.AddComponent<Camera>();
             CameraCollision collision = Make.Add<CameraCollision>(null, "CollisionCamera");
             collision.lookAtPoint = player.transform.Find("CameraAnchor").gameObject;
             collision.distance = 3;

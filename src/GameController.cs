@@ -39,6 +39,8 @@ public class GameController : MonoBehaviour {
 
     private DaySchedule currentSchedule;
     private bool isDayOver;
+    private bool isLevelOver;
+    private float timeScaleBeforePause = 1;
 
     public static GameController Instance() {
         return GameObject.FindWithTag("GameController").GetComponent<GameController>();
@@ -51,6 +53,7 @@ public class GameController : MonoBehaviour {
     }
 
     public static void LoadMainMenu() {
+        Time.timeScale = 1;
         Application.LoadLevel(MAIN_MENU_SCENE);
     }
 
@@ -131,8 +134,14 @@ public class GameController : MonoBehaviour {
         return (DaySchedule)(dayScheduleDurations.Length - 1);
     }
 
+    /// <summary>
+    /// Resuming gives back the time scale from before the pause, as the desk's triple speed.
+    /// </summary>
     public void PauseGame(bool value) {
-        Time.timeScale = value ? 0 : 1;
+        if (value) {
+            timeScaleBeforePause = Time.timeScale;
+        }
+        Time.timeScale = value ? 0 : timeScaleBeforePause;
     }
 
     public void NotifyNpcDied(NpcController npc) {
@@ -168,7 +177,9 @@ public class GameController : MonoBehaviour {
     }
 
     public void ConfessSuccess(int experience) {
-        Account.Experience += experience;
+        if (!isLevelOver) {
+            Account.Experience += experience;
+        }
         EndLevel("ui.dialog.level_won");
     }
 
@@ -180,7 +191,14 @@ public class GameController : MonoBehaviour {
         EndLevel("ui.dialog.level_lost");
     }
 
+    /// <summary>
+    /// A level ends once; a later end does nothing.
+    /// </summary>
     private void EndLevel(string textKey) {
+        if (isLevelOver) {
+            return;
+        }
+        isLevelOver = true;
         isGameInProgress = false;
         ScreenController.Instance().ShowDialogScreen(true, I18n.GetString(textKey), I18n.GetString("ui.dialog.main_menu"), string.Empty, LoadMainMenu, null, DialogScreen.WindowButtonNumber.one);
     }

@@ -114,8 +114,8 @@ public class HUD : MonoBehaviour
 
     void Update()
     {
-        // Keyboard E triggers the same action as the on-screen button.
-        if (Input.GetKeyUp(KeyCode.E))
+        // Keyboard E triggers the same action as the on-screen button, while the button is shown.
+        if (Input.GetKeyUp(KeyCode.E) && actionButton.active)
         {
             ActionButtonClick();
         }

@@ -208,6 +208,12 @@ public class NpcController : BaseUnitController {
         // call returns.
         StartCoroutine(Actions.DelayCall(() => {
             currenUsableObjectByNPC.StopUsing(this);
+            // Destroying the NPC raises no trigger exit, so the player lets go of it by hand.
+            PlayerController player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
+            player.OnTriggerExit(GetComponent<Collider>());
+            if (tag == "Senpai") {
+                player.SenpaiNear(false);
+            }
             Destroy(gameObject);
         }, 0));
     }

@@ -509,8 +509,8 @@ public class PlayerController : BaseUnitController {
 		EnableWeapon(value);
 		int removeWeaponIndex = prevWeaponIndex != -1 ? prevWeaponIndex : currentWeaponIndex;
 		// A big weapon cannot be carried in the inventory. Switching away from it drops it into
-		// the world and removes it from the list.
-		if(Weapon.IsBigWeapon(inventory[removeWeaponIndex])) {
+		// the world and removes it from the list; the weapon being equipped is kept.
+		if(Weapon.IsBigWeapon(inventory[removeWeaponIndex]) && inventory[removeWeaponIndex] != value) {
 			DropWeapon(inventory[removeWeaponIndex]);
 			inventory.Remove(inventory[removeWeaponIndex]);
 		}

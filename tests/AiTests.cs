@@ -29,7 +29,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Ai_BodySeenWithThePlayerCloserThan4IsMurder_TheNpcFleesAndThePlayerIsSpotted()
+        public void Ai_BodySeenWithThePlayerCloserThan4IsMurder_TheNpcFleesSpreadsThePanicCallsATeacherAndThePlayerIsSpotted()
         {
             StartChapter();
             Do("wait 3");
@@ -43,6 +43,12 @@ namespace Tests
             float before = Vector3.Distance(aiko.transform.position, flee);
             Do("wait 3");
             Assert.InRange(before - Vector3.Distance(aiko.transform.position, flee), 2.5f, 2.8f);
+            // Ahead of her and out of the body's sight, a student flees and a teacher is called, by her alone.
+            NpcController yuki = Npc("Yuki"), teacher = Npc("Teacher");
+            yuki.transform.position = aiko.transform.position + new Vector3(1.5f, 0, 1.5f);
+            teacher.transform.position = aiko.transform.position + new Vector3(3, 0, 3);
+            Do("wait 0.7");
+            Assert.True(In(yuki, "MurderState") && In(teacher, "CorpseTeacherState") && aiko.anim.GetBool(Hash.NervousLook));
             Assert.Null(Text("Text"));
         }
 

@@ -133,6 +133,10 @@ namespace Tests
             Assert.True(Npc("Taro").anim.GetBool(Hash.Terrified));
             Do("wait 4.5");
             Assert.Equal("It's over. Chapter failed.", Text("Text"));
+            int experience = Xp();
+            Game.ConfessSuccess(20);
+            Assert.Equal("It's over. Chapter failed.", Text("Text"));
+            Assert.Equal(experience, Xp());
         }
 
         [Fact]

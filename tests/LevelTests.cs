@@ -41,9 +41,12 @@ namespace Tests
             Game.timeSinceDayStart = 30;
             Do("wait 1");
             Assert.Equal("Lessons 59", Text("ScheduleLabel"));
+            Do("goto Taro");
             Game.timeSinceDayStart = 179.9f;
             Do("wait 0.5");
             Assert.Empty(Object.FindObjectsOfType<NpcController>());
+            Assert.Null(Icon());
+            Assert.False(Player.anim.GetBool(Hash.Embarrassed));
         }
 
         [Fact]

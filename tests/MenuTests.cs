@@ -15,6 +15,7 @@ namespace Tests
         public void NewGame_OpensThePanelAndLoadsTheChapter()
         {
             MainScreen main = Find<MainScreen>("MainScreen");
+            GameController.levelIndex = 0;
             Do("tap NewGame");
             Assert.True(main.newGamePanel.activeSelf);
             Assert.Equal("button_pressed", main.newGameButton.normalSprite);

@@ -71,7 +71,9 @@ namespace Tests
             Do("goto Aiko");
             Assert.Equal("dialog", Icon());
             Assert.Equal("Aiko", Text("TargetNameLabel"));
-            Do("goto Knife", "key E");
+            Do("goto Knife", "tap PauseButton", "key E", "tap Close");
+            Assert.False(Player.anim.GetTrigger(Hash.Pick));
+            Do("key E");
             Assert.True(Player.anim.GetTrigger(Hash.Pick));
         }
 
@@ -96,7 +98,9 @@ namespace Tests
             Assert.Equal("weapon_hands", Find<UISprite>("WeaponSprite").spriteName);
             Do("tap WeaponPrev");
             Assert.Equal("weapon_screwdriver", Find<UISprite>("WeaponSprite").spriteName);
-            Do("goto Bat", "key E", "wait 1", "tap WeaponNext");
+            Do("goto Bat", "key E", "wait 0.2", "tap WeaponNext", "wait 1");
+            Assert.Equal("weapon_bat", Find<UISprite>("WeaponSprite").spriteName);
+            Do("tap WeaponNext");
             Assert.Equal("weapon_hands", Find<UISprite>("WeaponSprite").spriteName);
             Weapon dropped = Assert.Single(Object.FindObjectsOfType<Weapon>(), w => w.weaponType == Weapon.WeaponType.baseballBat);
             Assert.True(Vector3.Distance(dropped.transform.position, Player.transform.position) < 2);
@@ -142,11 +146,15 @@ namespace Tests
             Vector3 shaken = cam.position;
             Do("wait 0.5");
             Assert.NotEqual(shaken, cam.position);
+            Do("tap PauseButton", "tap Close");
+            Assert.Equal(3, Time.timeScale);
             Do("key E", "wait 1");
             Assert.False(Player.anim.GetBool(Hash.SitDesk));
             Assert.Equal(1, Time.timeScale);
             Assert.Null(GameObject.Find("FastTimer"));
             Assert.False(cam.GetComponent<TweenPosition>().enabled);
+            Do("key E", "wait 1", "tap PauseButton", "tap Restart");
+            Assert.Equal(1, Time.timeScale);
         }
     }
 }

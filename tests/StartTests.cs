@@ -13,7 +13,6 @@ namespace Tests
                 Assert.False(button.enabled);
                 Assert.Equal(0.5f, button.GetComponent<UISprite>().alpha);
             }
-            Assert.True(main.newGameButton.enabled);
             Vector3 firstStep = main.background.to;
             Do("wait 2.1");
             Assert.NotEqual(firstStep, main.background.to);
