@@ -19,6 +19,7 @@ public class CorpseState : BaseState
         base.OnStateEnter(animator, stateInfo, layerIndex);
         // Same value as in the base call.
         transform = animator.transform.parent;
+        hasNotifiedTeacher = false;
         anim.SetBool(HashIDs.Instance().Terrified, true);
         anim.GetComponent<MonoBehaviour>().StartCoroutine(Actions.SetBool(anim, HashIDs.Instance().Terrified, false, 2f));
 
@@ -85,8 +86,8 @@ public class CorpseState : BaseState
         nav.speed = patrolSpeed;
 
         // Reaching the teacher triggers the call once; afterwards arrival only plays the nervous
-        // look.
-        if (nav.remainingDistance < nav.stoppingDistance)
+        // look. A path still being planned has not arrived.
+        if (!nav.pathPending && nav.remainingDistance < nav.stoppingDistance)
         {
             if (!hasNotifiedTeacher)
             {

@@ -66,8 +66,8 @@ public class CorpseTeacherState : BaseState {
     private void Patrolling() {
         nav.speed = patrolSpeed;
 
-        // Если мы дошли до места, где видели труп
-        if (nav.remainingDistance < nav.stoppingDistance) {
+        // Если мы дошли до места, где видели труп; a path still being planned has not arrived.
+        if (!nav.pathPending && nav.remainingDistance < nav.stoppingDistance) {
             anim.SetBool(HashIDs.Instance().NervousLook, true);            
         }
     }

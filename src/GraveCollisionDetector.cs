@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Needs a trigger collider; OnTriggerEnter/Exit fire only for trigger volumes.
@@ -12,6 +13,8 @@ public class GraveCollisionDetector : MonoBehaviour
         set;
     }
 
+    private List<Collider> countedBodies = new List<Collider>();
+
     void OnTriggerEnter(Collider other)
     {
         if (other.tag == "NPC" || other.tag == "Target")
@@ -19,7 +22,8 @@ public class GraveCollisionDetector : MonoBehaviour
             if (!other.GetComponent<NpcController>().IsAlive)
             {
                 // Counts only bodies already dead on entry; a character dying inside the trigger
-                // is not counted, and one leaving dead may drive BodyCount below zero.
+                // is not counted, so it is not taken off when it leaves.
+                countedBodies.Add(other);
                 BodyCount++;
                 GameController.Instance().UpdateNotHiddenBodyCount();
             }
@@ -30,7 +34,7 @@ public class GraveCollisionDetector : MonoBehaviour
     {
         if (other.tag == "NPC" || other.tag == "Target")
         {
-            if (!other.GetComponent<NpcController>().IsAlive)
+            if (countedBodies.Remove(other))
             {
                 BodyCount--;
                 GameController.Instance().UpdateNotHiddenBodyCount();

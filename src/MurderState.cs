@@ -95,8 +95,9 @@ public class MurderState : BaseState {
         nav.speed = patrolSpeed;
 
         // On arrival the student stays terrified if the player is more than 5 units away.
-        // Otherwise it heads for the waypoint with the longest path.
-        if (nav.enabled && nav.remainingDistance < nav.stoppingDistance) {
+        // Otherwise it heads for the waypoint with the longest path. A path still being planned has
+        // not arrived.
+        if (nav.enabled && !nav.pathPending && nav.remainingDistance < nav.stoppingDistance) {
             if (IsPlayerFar()) {
                 anim.SetBool(HashIDs.Instance().Terrified, true);
             } else {

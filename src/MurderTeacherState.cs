@@ -54,8 +54,8 @@ public class MurderTeacherState : BaseState {
     private void Patrolling() {
 
         // isKnockOutStarted lets the capture happen only once. After that the agent gets no new
-        // speed or destination.
-        if (nav.enabled && nav.remainingDistance < nav.stoppingDistance && !isKnockOutStarted) {
+        // speed or destination. A path still being planned has not arrived.
+        if (nav.enabled && !nav.pathPending && nav.remainingDistance < nav.stoppingDistance && !isKnockOutStarted) {
             isKnockOutStarted = true;
             anim.SetTrigger(HashIDs.Instance().Assassination);
             playerTransform.GetComponent<PlayerController>().CaughtByTeacher();

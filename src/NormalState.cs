@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// Default NPC state. It does not call base.OnStateEnter; references come from Init, which runs
-/// while nav is still null.
+/// while nav is null: at first, and again on entering after the state was left.
 /// </summary>
 public class NormalState : BaseState {
 
@@ -65,6 +65,8 @@ public class NormalState : BaseState {
 
         aiEventsDetector.OnPlayerStrangeAppearance -= OnPlayerStrangeAppearance;
         aiEventsDetector.OnPlayerStartedDialog -= OnPlayerStartedDialog;
+        // Init subscribes again when the state is entered again.
+        nav = null;
     }
 
     private void OnPlayerStartedDialog(bool value) {

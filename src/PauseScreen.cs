@@ -30,7 +30,7 @@ public class PauseScreen : MonoBehaviour
             SetButtonActive(editVideoButton, false);
         }
 
-       // ReadyForRecording turns this button back on.
+       // ReadyForRecording turns this button on or off as the service reports.
        if (!Everyplay.IsRecordingSupported())
            SetButtonActive(startRecordingButton, false);
 
@@ -103,7 +103,7 @@ public class PauseScreen : MonoBehaviour
 
     private void ReadyForRecording(bool enabled)
     {
-        SetButtonActive(startRecordingButton, true);
+        SetButtonActive(startRecordingButton, enabled);
     }
 
     public void StartRecording()

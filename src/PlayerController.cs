@@ -562,7 +562,7 @@ public class PlayerController : BaseUnitController {
 		string resourcepath = Weapon.WeaponResourcePath(index);
 		// Weapons with no resource path are not spawned when dropped.
 		if(resourcepath != string.Empty) {
-			Instantiate(Resources.Load(resourcepath), cachedTransform.position + cachedTransform.forward * 0.5f + cachedTransform.right * 0.5f + Vector3.up, Quaternion.Euler(cachedTransform.forward + Vector3.zero));
+			Instantiate(Resources.Load(resourcepath), cachedTransform.position + cachedTransform.forward * 0.5f + cachedTransform.right * 0.5f + Vector3.up, cachedTransform.rotation);
 		}
 	}
 

@@ -78,9 +78,9 @@ public class ScreenController : MonoBehaviour {
 
     void Update() {
         if (Input.GetKeyUp(KeyCode.Escape)) {
-            // Escape priority: an existing dialog (acts as button 2), then an active pause screen,
+            // Escape priority: a shown dialog (acts as button 2), then an active pause screen,
             // then subscribers.
-            if (dialogScreen != null) {
+            if (dialogScreen != null && dialogScreen.active) {
                 dialogScreen.GetComponent<DialogScreen>().Button2Clicked();
             } else if (pauseScreen != null && pauseScreen.active) {
                 pauseScreen.GetComponent<PauseScreen>().OnClose();

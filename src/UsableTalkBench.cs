@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Bench or seat that NPCs walk to, sit on with a set animation and talk at; NPCs are checked once
@@ -117,7 +118,8 @@ public class UsableTalkBench : UsableTalk
                         }
                     }
 
-                    Talk(agent, index);
+                    // The talker was drawn by its place among the NPCs that could talk.
+                    Talk(agent, new List<NpcController>(tmpNpcControllers.Keys).IndexOf(agent));
                 }
             }
 

@@ -17,7 +17,7 @@ namespace Tests
             NpcController body = Body("Kenji", -15, -12);
             Player.transform.position = new Vector3(-15, 0, -16.4f);
             string printed = Printed("wait 1.5");
-            Assert.True(In(aiko, "CorpseState") && aiko.anim.GetBool(Hash.Terrified));
+            Assert.True(In(aiko, "CorpseState") && aiko.anim.GetBool(Hash.Terrified) && In(teacher, "NormalState"));
             Do("wait 21");
             Assert.True(In(teacher, "CorpseTeacherState"));
             Assert.False(teacher.anim.GetBool(Hash.NervousLook));
@@ -61,7 +61,7 @@ namespace Tests
             Body("Kenji", 0, -22);
             Player.transform.position = new Vector3(0, 0, -25);
             Do("wait 1.5");
-            Assert.True(In(teacher, "MurderTeacherState"));
+            Assert.True(In(teacher, "MurderTeacherState") && Player.IsInputEnabled);
             Do("wait 6");
             Assert.False(Player.IsInputEnabled);
             Assert.True(Vector3.Distance(teacher.transform.position, Player.transform.Find("TeachersAnchor").position) < 0.01f);

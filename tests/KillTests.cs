@@ -101,6 +101,15 @@ namespace Tests
             Do("key E", "wait 1", "goto Grave", "wait 1");
             Assert.Equal("Hidden bodies: 1 of 1", Text("HiddenBodiesLabel"));
             Assert.NotNull(GameObject.Find("ConfessNowLabel"));
+            // One who dies in the hole was not counted, and takes nothing off when taken out.
+            NpcController kenji = Npc("Kenji");
+            kenji.transform.position = GameObject.Find("Hole").transform.position;
+            Do("wait 0.1");
+            kenji.Die(0);
+            Do("wait 0.5");
+            kenji.transform.position = Vector3.zero;
+            Do("wait 0.1");
+            Assert.Equal("Hidden bodies: 1 of 2", Text("HiddenBodiesLabel"));
         }
 
         [Fact]

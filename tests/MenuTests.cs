@@ -44,7 +44,11 @@ namespace Tests
             Assert.Null(Dialog);
             Do("tap Exit", "key Escape");
             Assert.Null(Dialog);
-            Do("tap Exit");
+            // A dialog hidden without being destroyed does not take the Escape.
+            ScreenController.Instance().ShowDialogScreen(false);
+            Do("key Escape");
+            Assert.Equal("Exit the game?", Dialog.textLabel.text);
+            Do("tap Button2", "tap Exit");
             Assert.NotNull(Dialog);
             Assert.False(Engine.quit);
             Do("tap Button1");

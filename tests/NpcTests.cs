@@ -61,10 +61,12 @@ namespace Tests
             Do("wait 9");
             Assert.Empty(Bubbles());
             Do("goto Taro");
+            // A line said on the way is not timed from its start: the next one is.
+            List<UILabel> heardOnTheWay = Bubbles();
             UILabel line = null;
             for (int i = 0; i < 300 && line == null; i++) {
                 Do("wait 0.02");
-                line = Bubbles().Find(l => l != null);
+                line = Bubbles().Find(l => !heardOnTheWay.Contains(l));
             }
             Assert.Contains(line.text, Npc("Taro").GetComponent<NpcChatResponseList>().responses);
             Assert.Equal(SpeechBubble.white, line.color);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's NavMeshAgent: there is no baked mesh; the ground is one flat plane,
 // every path is straight, and the agent walks its object straight over the ground to the point
-// below the destination at its speed, facing the way it goes.
+// below the destination at its speed, facing the way it goes. A new destination's path is planned at
+// the agent's next step; until then, as in the engine, the remaining distance is still the old path's.
 namespace UnityEngine
 {
     public class NavMeshPath
@@ -13,6 +14,8 @@ namespace UnityEngine
         Vector3 target;
         bool hasPath;
         bool stopped;
+        bool pending;
+        float oldRemaining;
 
         public float speed = 3.5f;
         public float stoppingDistance;
@@ -22,10 +25,12 @@ namespace UnityEngine
         public Vector3 destination
         {
             get { return hasPath ? target : transform.position; }
-            set { target = value; hasPath = true; }
+            set { oldRemaining = remainingDistance; target = value; hasPath = true; pending = true; }
         }
 
-        public float remainingDistance { get { return hasPath ? Way().magnitude : 0; } }
+        public bool pathPending { get { return pending; } }
+
+        public float remainingDistance { get { return pending ? oldRemaining : hasPath ? Way().magnitude : 0; } }
 
         Vector3 Way()
         {
@@ -44,6 +49,7 @@ namespace UnityEngine
         internal void Step()
         {
             velocity = Vector3.zero;
+            pending = false;
             if (!hasPath || stopped || Time.deltaTime <= 0) return;
             Vector3 way = Way();
             float step = speed * Time.deltaTime;
