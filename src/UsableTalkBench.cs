@@ -81,6 +81,8 @@ public class UsableTalkBench : UsableTalk
         {
             yield return new WaitForSeconds(DELAY);
             int index = -1;
+            // The talker was drawn by its place among the NPCs that could talk.
+            List<NpcController> couldTalk = new List<NpcController>(tmpNpcControllers.Keys);
             foreach (var agent in npcControllers.Keys)
             {
                 // Each NPC gets the next waypoint in dictionary order; extra NPCs share the last
@@ -118,8 +120,7 @@ public class UsableTalkBench : UsableTalk
                         }
                     }
 
-                    // The talker was drawn by its place among the NPCs that could talk.
-                    Talk(agent, new List<NpcController>(tmpNpcControllers.Keys).IndexOf(agent));
+                    Talk(agent, couldTalk.IndexOf(agent));
                 }
             }
 
